@@ -43,6 +43,8 @@ public class CameraController : MonoBehaviour
 
     void FixedUpdate()
     {
+        cam.orthographicSize = Mathf.Lerp(cam.orthographicSize, _newOrtographicSize, Time.deltaTime * 5f);
+
         if (!_following)
         {
             // After stopping, the camera eases toward a point 3 units right of where it stopped,
@@ -65,11 +67,12 @@ public class CameraController : MonoBehaviour
     }
 
     /// <summary>
-    /// Stored only; zoom is not applied in the code shown.
+    /// The camera eases toward its starting size divided by zoom, so zoom 2 shows half as much.
     /// </summary>
     public void SetZoomSmooth(float zoom)
     {
         _zoom = zoom;
+        _newOrtographicSize = _ortographicSize / _zoom;
     }
 
     /// <summary>

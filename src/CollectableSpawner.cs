@@ -48,9 +48,7 @@ public class CollectableSpawner : MonoBehaviour
         {
             for (int j = 0; j < config[i].Length; j++)
             {
-                // Indexed as [column][row], so patterns must be square or this throws or skips
-                // cells.
-                var type = config[j][i];
+                var type = config[i][j];
                 if (type < 1)
                     continue;
                 

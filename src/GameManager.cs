@@ -133,13 +133,13 @@ public class GameManager : MonoBehaviour
                     var go = _pooler.GetRandomPooledObject();
                     go.SetActive(true);
                     go.transform.position = Vector2.right * _spawnCount * _gateDistance;
-                    // Pooled objects get these handlers again each time they are reused, because
-                    // this code never unsubscribes the saw handler.
+                    // GatePassed unsubscribes itself; the saw handler is assigned, so a reused gate
+                    // still holds it once.
                     go.GetComponentInChildren<TriggerDetector>().OnTriggerEnter += GatePassed;
                     var c = go.GetComponentsInChildren<CollisionDetector>();
                     foreach (var d in c)
                     {
-                        d.OnCollisionEnter += SawCollision;
+                        d.OnCollisionEnter = SawCollision;
                     }
                     _spawnCount++;
                 }

@@ -27,7 +27,7 @@ public class RotationDetector : MonoBehaviour {
         if (delta < -180) Rotation += 360;
         else if (delta > 180) Rotation -= 360;
 
-        _prevRotation = _rotation;
+        _prevRotation = transform.eulerAngles.z;
     }
 
     public void ResetRotation()
