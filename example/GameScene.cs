@@ -115,6 +115,13 @@ public static class GameScene
         typeof(StochasticObjectPooler).GetField("objectsToPool", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(pooler, array);
     }
 
+    /// <summary>The game manager's state, read off its private field as a debugger would.</summary>
+    public static GameManager.GameState State()
+    {
+        var field = typeof(GameManager).GetField("_currentState", BindingFlags.NonPublic | BindingFlags.Instance);
+        return (GameManager.GameState)field.GetValue(UnityEngine.Object.FindObjectOfType<GameManager>());
+    }
+
     static GameObject New(string name, GameObject parent)
     {
         var go = new GameObject(name);

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -67,8 +66,7 @@ public static class Program
 
     static void Report(string step)
     {
-        var game = Object.FindObjectOfType<GameManager>();
-        var state = typeof(GameManager).GetField("_currentState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+        var state = GameScene.State();
         var gui = Object.FindObjectOfType<GUIManager>().transform;
         string Text(Transform t, string name) => t.FindChild(name).GetComponent<Text>().text ?? "-";
         bool Shown(string name) => gui.FindChild(name).gameObject.activeSelf;

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -42,11 +41,7 @@ public abstract class SceneTest
         receiver.SendMessage("OnCollisionEnter2D", new Collision2D(other.GetComponent<Collider2D>(), relativeVelocity, other.transform.position));
     }
 
-    protected static GameManager.GameState State()
-    {
-        var field = typeof(GameManager).GetField("_currentState", BindingFlags.NonPublic | BindingFlags.Instance);
-        return (GameManager.GameState)field.GetValue(Object.FindObjectOfType<GameManager>());
-    }
+    protected static GameManager.GameState State() => GameScene.State();
 
     protected static Transform Gui(string name) => Object.FindObjectOfType<GUIManager>().transform.FindChild(name);
     protected static string GameOverScore => Gui("GameOverPanel").FindChild("GameOverScoreText").GetComponent<Text>().text;
