@@ -71,6 +71,7 @@ public class CameraOrtographicStarfield3D : MonoBehaviour
     private void GenerateParticles()
     {
         _particles = new ParticleSystem.Particle[Density];
+        _lastCameraPosition = _cameraPosition;
 
         for (int i = 0; i < Density; i++)
         {

@@ -18,11 +18,11 @@ public class CollectableSpawner : MonoBehaviour
     void Start ()
     {
         var text = SpawnConfigurations.text;
-        // Blank lines split patterns; the file must use CRLF line ends or it reads as one pattern.
-        var configs = text.Split(new string[] { "\r\n\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+        // Blank lines split patterns; lines may end in CRLF or LF.
+        var configs = text.Split(new string[] { "\r\n\r\n", "\n\n" }, StringSplitOptions.RemoveEmptyEntries);
         foreach (var config in configs)
         {
-            var lines = config.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            var lines = config.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
             var intConfig = new int[lines.Length][];
             for (int i = 0; i < lines.Length; i++)
             {

@@ -28,10 +28,10 @@ public class GateIndicator : MonoBehaviour {
 
         var dist = r.transform.localPosition.x;
         
-        // Shrinks with distance from the gate. At 50 units or more the scale is zero or negative,
-        // and it is hidden once the edge reaches the gate.
+        // Shrinks with distance from the gate; hidden at 50 units or more, and once the edge
+        // reaches the gate.
         r.transform.localScale = Vector3.one * (50 - Mathf.Abs(dist)) / 50;
 
-        if (dist >= 0) r.transform.localScale = Vector3.zero;
+        if (dist >= 0 || dist <= -50) r.transform.localScale = Vector3.zero;
     }
 }

@@ -105,6 +105,9 @@ public class GameTests : SceneTest
         var indicator = Gates[2].transform.FindChild("Indicator");
         Assert.Equal((50 - Mathf.Abs(edge - 90)) / 50, indicator.localScale.x, 3);
         Assert.Equal(Vector3.zero, Gates[0].transform.FindChild("Indicator").localScale);
+        Gates[2].transform.position = new Vector3(edge + 60, 0, 0);
+        Host.Frame();
+        Assert.Equal(Vector3.zero, indicator.localScale);
     }
 
     [Fact]

@@ -85,17 +85,25 @@ public class ScriptTests : SceneTest
         var text = File.ReadAllText("SpawnConfigurations.txt");
         var coin = Add<Collectable>("Coin");
         var gem = Add<Collectable>("Gem");
-        var spawner = Add<CollectableSpawner>();
-        spawner.Collectables = new[] { coin, gem };
-        spawner.SpawnConfigurations = new TextAsset(text);
+        // The shipped CRLF file and the same patterns with LF line ends.
+        var spawners = new[] { text, text.Replace("\r\n", "\n") }.Select(t =>
+        {
+            var spawner = Add<CollectableSpawner>();
+            spawner.Collectables = new[] { coin, gem };
+            spawner.SpawnConfigurations = new TextAsset(t);
+            return spawner;
+        }).ToList();
         Host.Frame();
 
         // Each pattern as its cells: line i lies along x, character j along y.
         var patterns = text.Split("\r\n\r\n").Select(p => string.Join(" ", p.Split("\r\n", System.StringSplitOptions.RemoveEmptyEntries)
             .SelectMany((line, i) => line.Select((d, j) => (i, j, d))).Where(c => c.d > '0').Select(c => $"{c.i},{c.j},{c.d}"))).ToList();
-        var seen = Enumerable.Range(0, 30).Select(_ => string.Join(" ", spawner.SpawnRandomConfiguration(new Vector2(10, 20))
-            .Select(c => $"{(c.transform.position.x - 10) / 2},{(c.transform.position.y - 20) / 2},{(c.name == "Coin(Clone)" ? 1 : 2)}"))).ToList();
-        Assert.Equal(patterns.OrderBy(p => p), seen.Distinct().OrderBy(p => p));
+        foreach (var spawner in spawners)
+        {
+            var seen = Enumerable.Range(0, 30).Select(_ => string.Join(" ", spawner.SpawnRandomConfiguration(new Vector2(10, 20))
+                .Select(c => $"{(c.transform.position.x - 10) / 2},{(c.transform.position.y - 20) / 2},{(c.name == "Coin(Clone)" ? 1 : 2)}"))).ToList();
+            Assert.Equal(patterns.OrderBy(p => p), seen.Distinct().OrderBy(p => p));
+        }
     }
 
     [Fact]
