@@ -24,11 +24,11 @@ public class GUIManager : MonoBehaviour
     private void Awake()
     {
         // All children are found by name once; a missing name throws here.
-        _timeText = (transform.FindChild("TimeText")).GetComponent<Text>();
-        _scoreText = (transform.FindChild("ScoreText")).GetComponent<Text>();
-        _mainMenu = (transform.FindChild("MainMenuPanel")).GetComponent<RectTransform>();
-        _gameOver = (transform.FindChild("GameOverPanel")).GetComponent<RectTransform>();
-        _gameOverScoreText = (_gameOver.transform.FindChild("GameOverScoreText")).GetComponent<Text>();
+        _timeText = transform.FindChild("TimeText").GetComponent<Text>();
+        _scoreText = transform.FindChild("ScoreText").GetComponent<Text>();
+        _mainMenu = transform.FindChild("MainMenuPanel").GetComponent<RectTransform>();
+        _gameOver = transform.FindChild("GameOverPanel").GetComponent<RectTransform>();
+        _gameOverScoreText = _gameOver.transform.FindChild("GameOverScoreText").GetComponent<Text>();
     }
 
     public void SetScoreTextActive(bool active)
