@@ -88,6 +88,6 @@ public class CameraOrtographicStarfield3D : MonoBehaviour
     private void Reset()
     {
         _particles = null;
-        _lastCameraPosition = Vector3.zero;
+        _lastCameraPosition = Vector2.zero;
     }
 }

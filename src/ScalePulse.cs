@@ -18,7 +18,7 @@ public class ScalePulse : MonoBehaviour
     {
         // Aiming 0.1 past each limit lets the lerp actually reach the limit and flip direction,
         // since it would only approach it.
-        _currentScale = Mathf.Lerp(_currentScale, _switch ? MaxScale + 0.1f : MinScale - 0.1f, _switch ? Time.deltaTime * Speed : Time.deltaTime * Speed);
+        _currentScale = Mathf.Lerp(_currentScale, _switch ? MaxScale + 0.1f : MinScale - 0.1f, Time.deltaTime * Speed);
         transform.localScale = new Vector3(_currentScale, _currentScale, _currentScale);
         // Direction flips once the scale passes the current target.
         if (_switch ? _currentScale >= MaxScale : _currentScale <= MinScale)
