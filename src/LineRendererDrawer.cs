@@ -7,7 +7,7 @@ public class LineRendererDrawer : MonoBehaviour
     public bool IsDrawing { get; private set; }
 
     /// <summary>
-    /// Not read in the code shown.
+    /// Not read by any script.
     /// </summary>
     public int NumberOfLines = 10;
     public int NumberOfPoints = 100;
